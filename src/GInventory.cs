@@ -241,8 +241,8 @@ namespace GearsInventory
                     strMsg = strMsg + "Parameter UserID must not be empty!" + Environment.NewLine;
                 if (string.IsNullOrEmpty(gp._TransType))
                     strMsg = strMsg + "Parameter Transtype must not be empty!" + Environment.NewLine;
-                
-                
+                if (!string.IsNullOrEmpty(strMsg))
+                    return strMsg;
                 string _sql = "EXECUTE sp_Authorize_Final '" + SqlText(gp._DocNo) + "','" + SqlText(gp._UserId) + "','" + SqlText(gp._TransType) + "'";
 
 
