@@ -35,12 +35,13 @@ namespace SqlServerStandIn
         private readonly List<(string Table, string Item, decimal Qty, string DocNumber)> _ledger = new List<(string Table, string Item, decimal Qty, string DocNumber)>();
 
         /// <summary>
-        /// Reads TransType,DocNumber,ItemCode,Qty lines after a header line, one per document line.
+        /// Reads TransType,DocNumber,ItemCode,Qty lines after a header line, one per document line;
+        /// lines starting with # are comments.
         /// </summary>
         public static Warehouse Load(string documentsFile)
         {
             Warehouse warehouse = new Warehouse();
-            foreach (string line in File.ReadLines(documentsFile).Skip(1).Where(l => l.Trim().Length > 0))
+            foreach (string line in File.ReadLines(documentsFile).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).Skip(1))
             {
                 string[] fields = line.Split(',');
                 Document document = warehouse.Find(fields[1], fields[0]);
@@ -61,38 +62,31 @@ namespace SqlServerStandIn
         public List<string> Execute(string procedure, List<string> args)
         {
             string Arg(int index) => index < args.Count ? args[index] : "";
-            string kind = procedure.StartsWith("sp_validate_") ? procedure.Substring(12) : procedure.StartsWith("sp_submit_") ? procedure.Substring(10) : procedure.StartsWith("sp_GLEntry") ? procedure.Substring(10) : null;
             lock (_documents)
             {
-                if (kind == null || !_kinds.Contains(kind) || procedure == "sp_GLEntryForecast")
+                switch (procedure)
                 {
-                    switch (procedure)
-                    {
-                        case "sp_Authorize":
-                            return Authorize(procedure, Arg(0), Arg(1), Arg(2), false);
-                        case "sp_Authorize_Final":
-                            return Authorize(procedure, Arg(0), Arg(1), Arg(2), true);
-                        case "sp_generate_PCVariance":
-                            return GenerateVariance(procedure, Arg(0));
-                        case "sp_update_PCIsFinal":
-                            return UpdateIsFinal(procedure, Arg(0), Arg(2));
-                        case "sp_submit_Phy2ItmAdj":
-                            return CountToAdjustment(procedure, Arg(0), Arg(1), Arg(2), Arg(3));
-                        case "sp_AutoItemReval":
-                            return AutoItemReval(procedure, Arg(0), Arg(1));
-                        default:
-                            return null;
-                    }
+                    case "sp_Authorize":
+                        return Authorize(procedure, Arg(0), Arg(1), Arg(2), false);
+                    case "sp_Authorize_Final":
+                        return Authorize(procedure, Arg(0), Arg(1), Arg(2), true);
+                    case "sp_generate_PCVariance":
+                        return GenerateVariance(procedure, Arg(0));
+                    case "sp_update_PCIsFinal":
+                        return UpdateIsFinal(procedure, Arg(0), Arg(2));
+                    case "sp_submit_Phy2ItmAdj":
+                        return CountToAdjustment(procedure, Arg(0), Arg(1), Arg(2), Arg(3));
+                    case "sp_AutoItemReval":
+                        return AutoItemReval(procedure, Arg(0), Arg(1));
+                    case string name when name.StartsWith("sp_validate_") && _kinds.Contains(name.Substring(12)):
+                        return Validate(procedure, Arg(0), Arg(1));
+                    case string name when name.StartsWith("sp_submit_") && _kinds.Contains(name.Substring(10)):
+                        return Submit(procedure, Arg(0), Arg(1), Arg(2), Arg(3));
+                    case string name when name.StartsWith("sp_GLEntry") && _kinds.Contains(name.Substring(10)) && name != "sp_GLEntryForecast":
+                        return Post(procedure, Arg(0), Arg(2), Arg(3), Arg(4));
+                    default:
+                        return null;
                 }
-                if (procedure.StartsWith("sp_validate_"))
-                {
-                    return Validate(procedure, Arg(0), Arg(1));
-                }
-                if (procedure.StartsWith("sp_submit_"))
-                {
-                    return Submit(procedure, Arg(0), Arg(1), Arg(2), Arg(3));
-                }
-                return Post(procedure, Arg(0), Arg(2), Arg(3), Arg(4));
             }
         }
 
