@@ -79,7 +79,7 @@ namespace SqlServerStandIn
                         WriteMessage(stream, reply);
                     }
                 }
-                catch (Exception ex) when (ex is IOException || ex is EndOfStreamException || ex is ObjectDisposedException)
+                catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
                 {
                     // The client closed the connection.
                 }
